@@ -71,5 +71,14 @@ namespace WelnoTix.Crypto.Tests
                 $"ReadCurrentUserValue {SubKey}|SecondProtection|"
             }, env.Asked);
         }
+
+        [Fact]
+        public void StoredValueWithoutPlaintextIsNotActivated()
+        {
+            var env = new RecordingEnv { FilePresent = true, StoredValue = "AAAAAAAAAAAAAAAAAAAAAA==" };
+
+            Assert.False(LicenseValidator.ValidateSecondActivation(SoftwareType.Hydrolink, env));
+            Assert.DoesNotContain(env.Asked, asked => asked.StartsWith("GetFileCreationTime"));
+        }
     }
 }
