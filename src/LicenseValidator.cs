@@ -128,14 +128,14 @@ namespace WelnoTix.Crypto
                 case 1: return;
                 case 0: return;
                 case -200: throw new ArgumentException("Invalid software type.", nameof(softwareType));
-                case -10: throw new System.InvalidOperationException("Cannot access ProgramData folder.");
-                case -11: throw new System.InvalidOperationException("Cannot create activation file.");
-                case -12: throw new System.InvalidOperationException("Cannot read file creation time.");
-                case -13: throw new System.InvalidOperationException("Cannot encrypt timestamp.");
-                case -14: throw new System.InvalidOperationException("Cannot save to registry.");
-                case -15: throw new System.InvalidOperationException("Cannot save to registry.");
+                case -10: throw new InvalidOperationException("Cannot access ProgramData folder.");
+                case -11: throw new InvalidOperationException("Cannot create activation file.");
+                case -12: throw new InvalidOperationException("Cannot read file creation time.");
+                case -13: throw new InvalidOperationException("Cannot encrypt timestamp.");
+                case -14: throw new InvalidOperationException("Cannot save to registry.");
+                case -15: throw new InvalidOperationException("Cannot save to registry.");
                 default:
-                    throw new System.InvalidOperationException($"CreateActivationFileNative failed with code {result}.");
+                    throw new InvalidOperationException($"CreateActivationFileNative failed with code {result}.");
             }
         }
 
@@ -153,13 +153,13 @@ namespace WelnoTix.Crypto
             int result = NativeMethods.GetAesKeyNative(key, key.Length);
 
             if (result == -100)
-                throw new System.InvalidOperationException("Activation key is not valid. Call ValidateActivationKey or ValidateSecondActivation successfully first.");
+                throw new InvalidOperationException("Activation key is not valid. Call ValidateActivationKey or ValidateSecondActivation successfully first.");
             // Each call returns a fresh array, so callers may clear or keep it without affecting
             // later calls.
             if (result == 0)
                 return key;
 
-            throw new System.InvalidOperationException($"Native GetAesKeyNative returned error {result}.");
+            throw new InvalidOperationException($"Native GetAesKeyNative returned error {result}.");
         }
 
         /// <summary>
