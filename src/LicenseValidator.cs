@@ -224,7 +224,7 @@ namespace WelnoTix.Crypto
             int r = NativeMethods.DecryptSecondProtectionNative(base64, sb, bufferSize);
             // Zero and negative codes both mean no usable plaintext, and the caller treats "" as
             // not activated.
-            if (r == 0 || r < 0)
+            if (r <= 0)
                 return "";
 
             return sb.ToString();
